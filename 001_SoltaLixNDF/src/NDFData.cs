@@ -94,7 +94,7 @@ namespace SoltaLix.NDF
 
 		public void ChangeProgramOrderInFAVList(int favListIndex, int oldIndex, int newIndex)
 		{
-			FAVLists[favListIndex].ChangeProgramOrder(Programs[oldIndex], newIndex);
+			FAVLists[favListIndex].ChangeProgramOrder(FAVLists[favListIndex].Programs[oldIndex], newIndex);
 		}
 
 		public FAVListInfo GetFAVListByKey(Guid key)

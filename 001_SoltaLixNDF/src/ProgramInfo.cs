@@ -152,7 +152,7 @@ namespace SoltaLix.NDF
 
 		public void Delete()
 		{
-			FAVLists.ForEach(list => list.RemoveProgram(this));
+			FAVLists.ToList().ForEach(list => list.RemoveProgram(this));
 			Database.Programs.Remove(this);
 			Database.IsModified = true;
 		}

@@ -1,10 +1,10 @@
 namespace SoltaLix.NDF
 {
 	/// <summary>
-	/// Stored numeric values. Value 2 has no member.
+	/// Stored numeric values.
 	/// </summary>
 	public enum Transmission
 	{
-		DBVS = 0, DVBS2QPSK = 1, DVBS28PSK = 3
+		DBVS = 0, DVBS2QPSK = 1, GTS = 2, DVBS28PSK = 3
 	}
 }
