@@ -155,14 +155,14 @@ namespace SoltaLix.NDF
         }
 
         /// <summary>
-        /// The header checksum byte at index 1 is the byte sum of indexes 2 through data[0]-1,
-        /// wrapping modulo 256.
+        /// The header checksum byte at index 1 is the byte sum of the data[0] bytes that start at
+        /// index 2, indexes 2 through data[0]+1, wrapping modulo 256.
         /// </summary>
         private void FixCRC(List<byte> data)
         {
             //crc code
             byte sum = 0;
-            for (int i = 2; i < data[0]; i++)
+            for (int i = 2; i < data[0] + 2; i++)
             {
                 sum += data[i];
             }
