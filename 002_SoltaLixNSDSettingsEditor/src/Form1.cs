@@ -713,7 +713,7 @@ namespace SoltaLix.NSDSettingsEditor
                 {
                     return false;
                 }
-                if (type == FAVListItemType.Radio && !IsAllDraggedProgramsSingleType(draggedPrograms, ProgramType.RadioOrData))
+                if (type == FAVListItemType.Radio && !IsAllDraggedProgramsSingleType(draggedPrograms, ProgramType.Radio))
                 {
                     return false;
                 }
