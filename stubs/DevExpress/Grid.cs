@@ -451,7 +451,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             BinaryReader reader = new BinaryReader(stream);
             for (int count = reader.ReadInt32(); count > 0; count--)
             {
-                GridColumn column = Columns.FirstOrDefault(c => c.Name == reader.ReadString());
+                string name = reader.ReadString();
+                GridColumn column = Columns.FirstOrDefault(c => c.Name == name);
                 int visibleIndex = reader.ReadInt32(), width = reader.ReadInt32();
                 if (column == null) continue;
                 column.VisibleIndex = visibleIndex;
@@ -460,7 +461,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             SortInfo.Clear();
             for (int count = reader.ReadInt32(); count > 0; count--)
             {
-                GridColumn column = Columns.FirstOrDefault(c => c.Name == reader.ReadString());
+                string name = reader.ReadString();
+                GridColumn column = Columns.FirstOrDefault(c => c.Name == name);
                 ColumnSortOrder order = (ColumnSortOrder)reader.ReadInt32();
                 if (column != null) SortInfo.Add(new GridColumnSortInfo(column, order));
             }

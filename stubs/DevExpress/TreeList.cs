@@ -121,9 +121,10 @@ namespace DevExpress.XtraTreeList
         public event CellValueChangedEventHandler CellValueChanged;
         public event CalcNodeDragImageIndexEventHandler CalcNodeDragImageIndex;
 
+        /// <summary>The focused node, or null once it has left the tree.</summary>
         public TreeListNode FocusedNode
         {
-            get { return focusedNode; }
+            get { return focusedNode != null && focusedNode.TreeList == this ? focusedNode : null; }
             set
             {
                 focusedNode = value;
@@ -136,7 +137,7 @@ namespace DevExpress.XtraTreeList
         /// <summary>The selected nodes: the focused node, as the tree has no multiple selection.</summary>
         public List<TreeListNode> Selection
         {
-            get { return focusedNode == null ? new List<TreeListNode>() : new List<TreeListNode> { focusedNode }; }
+            get { return FocusedNode == null ? new List<TreeListNode>() : new List<TreeListNode> { FocusedNode }; }
         }
 
         public TreeListViewInfo ViewInfo
@@ -196,7 +197,6 @@ namespace DevExpress.XtraTreeList
             changed = false;
             rows = new List<TreeListNode>();
             AddRows(Nodes);
-            if (focusedNode != null && focusedNode.TreeList != this) focusedNode = null;
             int shown = Math.Max(1, ClientSize.Height / RowHeight);
             scrollBar.Visible = rows.Count > shown;
             scrollBar.Maximum = Math.Max(0, rows.Count - 1);
@@ -239,10 +239,8 @@ namespace DevExpress.XtraTreeList
         public void SetNodeIndex(TreeListNode node, int index)
         {
             TreeListNodes owner = node.Owner;
-            TreeListNode focused = focusedNode;
             owner.Remove(node);
             owner.Insert(node, index);
-            focusedNode = focused;
         }
 
         public void ExpandAll()
