@@ -60,7 +60,7 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            Table = new DataGridView
+            Table = new SelectionKeepingTable
             {
                 Dock = DockStyle.Fill,
                 ReadOnly = true,
@@ -118,6 +118,34 @@ namespace DevExpress.XtraGrid
 
         public void EndInit()
         {
+        }
+
+        /// <summary>
+        /// A plain left press on one of several selected rows keeps them all selected, so that they
+        /// can be dragged together; released without a drag, the press selects that row alone.
+        /// </summary>
+        private class SelectionKeepingTable : DataGridView
+        {
+            private int pressedRow = -1;
+
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                int row = HitTest(e.X, e.Y).RowIndex;
+                List<int> selected = SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).ToList();
+                bool keep = e.Button == MouseButtons.Left && ModifierKeys == Keys.None && selected.Count > 1 && selected.Contains(row);
+                base.OnMouseDown(e);
+                pressedRow = keep ? row : -1;
+                if (keep) selected.ForEach(index => Rows[index].Selected = true);
+            }
+
+            protected override void OnMouseUp(MouseEventArgs e)
+            {
+                base.OnMouseUp(e);
+                if (pressedRow < 0 || pressedRow >= RowCount) return;
+                ClearSelection();
+                Rows[pressedRow].Selected = true;
+                pressedRow = -1;
+            }
         }
 
         protected override void OnCreateControl()
