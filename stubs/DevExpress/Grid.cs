@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Utils;
@@ -74,11 +75,14 @@ namespace DevExpress.XtraGrid
             Footer = new Label { Dock = DockStyle.Bottom, Height = 20, TextAlign = ContentAlignment.MiddleLeft, Visible = false };
             Controls.Add(Table);
             Controls.Add(Footer);
-            // Drags over the table are the grid's own.
-            Table.AllowDrop = true;
-            Table.DragOver += (sender, e) => OnDragOver(e);
-            Table.DragLeave += (sender, e) => OnDragLeave(e);
-            Table.DragDrop += (sender, e) => OnDragDrop(e);
+            // Drags over the table and the footer are the grid's own.
+            foreach (Control part in new Control[] { Table, Footer })
+            {
+                part.AllowDrop = true;
+                part.DragOver += (sender, e) => OnDragOver(e);
+                part.DragLeave += (sender, e) => OnDragLeave(e);
+                part.DragDrop += (sender, e) => OnDragDrop(e);
+            }
             Table.KeyDown += (sender, e) =>
             {
                 if (ProcessGridKey != null) ProcessGridKey(this, e);
@@ -124,9 +128,25 @@ namespace DevExpress.XtraGrid
         /// A plain left press on one of several selected rows keeps them all selected, so that they
         /// can be dragged together; released without a drag, the press selects that row alone.
         /// </summary>
-        private class SelectionKeepingTable : DataGridView
+        internal class SelectionKeepingTable : DataGridView
         {
             private int pressedRow = -1;
+
+            /// <summary>
+            /// The first row shown. Mono's DataGridView scrolls only on its scroll bar's Scroll
+            /// event, whose value counts pixels.
+            /// </summary>
+            public int TopRow
+            {
+                get { return VerticalScrollBar.Value / RowTemplate.Height; }
+                set
+                {
+                    int pixels = Math.Max(0, Math.Min(value * RowTemplate.Height, VerticalScrollBar.Maximum - VerticalScrollBar.LargeChange + 1));
+                    VerticalScrollBar.Value = pixels;
+                    typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(VerticalScrollBar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, pixels) });
+                }
+            }
 
             protected override void OnMouseDown(MouseEventArgs e)
             {
@@ -324,11 +344,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>The first row shown at the top of the grid.</summary>
         public int TopRowIndex
         {
-            get { return Math.Max(0, grid.Table.FirstDisplayedScrollingRowIndex); }
-            set
-            {
-                if (value >= 0 && value < grid.Table.RowCount) grid.Table.FirstDisplayedScrollingRowIndex = value;
-            }
+            get { return ((GridControl.SelectionKeepingTable)grid.Table).TopRow; }
+            set { ((GridControl.SelectionKeepingTable)grid.Table).TopRow = value; }
         }
 
         private void RaiseMouse(MouseEventHandler handler, MouseEventArgs e)

@@ -128,8 +128,10 @@ namespace DevExpress.XtraTreeList
             set
             {
                 focusedNode = value;
-                int index = rows.IndexOf(value);
+                // Scrolls the node into view.
+                int index = rows.IndexOf(value), shown = Math.Max(1, ClientSize.Height / RowHeight);
                 if (index >= 0 && index < scrollBar.Value) scrollBar.Value = index;
+                if (index >= scrollBar.Value + shown) scrollBar.Value = index - shown + 1;
                 Invalidate();
             }
         }
