@@ -114,7 +114,7 @@ namespace SoltaLix.Tests
         }
 
         [Fact]
-        public void DeleteKeyInGridDeletesSelectedChannel()
+        public void DeleteKeyInGridDeletesSelectedChannelAndSaveWritesIt()
         {
             DataGridView table = Field<Control>("gridChannels").Controls.OfType<DataGridView>().Single();
             table.ClearSelection();
@@ -125,7 +125,14 @@ namespace SoltaLix.Tests
             Assert.Equal(new[] { "News 24", "Pay TV", "Jazz FM" }, GridNames());
             Assert.Equal(new[] { "News: TV[News 24] Radio[]", "Movies: TV[Pay TV] Radio[]" }, TreeText());
             Assert.Equal(new[] { "News 24" }, Data.FAVLists[0].Programs.Select(p => p.Name));
-            Assert.True(Field<DevExpress.XtraBars.BarButtonItem>("iSave").Enabled);
+            DevExpress.XtraBars.BarButtonItem save = Field<DevExpress.XtraBars.BarButtonItem>("iSave");
+            Assert.True(save.Enabled);
+
+            // Ctrl+S, as the form's command keys reach it.
+            object[] args = { new Message(), Keys.Control | Keys.S };
+            Assert.True((bool)typeof(Form1).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args));
+            Assert.False(save.Enabled);
+            Assert.Equal(3, new NDFData(file).Programs.Count);
         }
 
         [Fact]
@@ -158,6 +165,8 @@ namespace SoltaLix.Tests
         public void TreeDragsMoveChannelsAndReorderLists()
         {
             Assert.Equal(DragDropEffects.None, DragNode(Node(0, 0, 0), Node(1, 1)));
+            Assert.Equal(DragDropEffects.None, DragNode(Node(0, 0, 0), Node(0, 0)));
+            Assert.Equal(DragDropEffects.None, DragNode(Node(1), Node(0, 0)));
             Assert.Equal(DragDropEffects.Move, DragNode(Node(0, 0, 0), Node(1, 0)));
             Assert.Equal(new[] { "News: TV[] Radio[Radio One]", "Movies: TV[Pay TV,News 24] Radio[]" }, TreeText());
             Assert.Equal(new[] { "Pay TV", "News 24" }, Data.FAVLists[1].Programs.Select(p => p.Name));

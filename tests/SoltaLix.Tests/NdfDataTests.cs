@@ -78,34 +78,30 @@ namespace SoltaLix.Tests
             Assert.Equal(data.Transponders.Select(t => t.ToString() + t.Name + t.IDChar), back.Transponders.Select(t => t.ToString() + t.Name + t.IDChar));
             Assert.Equal(data.Programs.Select(p => p.CASystemName + p.LCN + p.AudioInfo.Count), back.Programs.Select(p => p.CASystemName + p.LCN + p.AudioInfo.Count));
             Assert.Equal(new[] { "Renamed", "Radio One" }, Names(back.FAVLists[0].Programs));
-            // A saved body is the same bytes as the one read, apart from the renamed channel.
+            // Save writes the body read back to the file last saved.
             data.Programs[0].Name = "News 24";
-            data.SaveDatabase(saved, false);
+            data.SaveDatabase();
             bytes = File.ReadAllBytes(saved);
             Assert.Equal(builder.Body, bytes.Skip(16).Take(bytes.Length - 20));
+            Assert.Equal("FileName is not specified", Assert.Throws<Exception>(() => new NDFData().SaveDatabase()).Message);
         }
 
-        [Fact]
-        public void RejectsFileWithoutSignature()
-        {
-            string path = Path.GetTempFileName();
-            byte[] bytes = new NdfBuilder(true).Build();
-            bytes[0] = (byte)'X';
-            File.WriteAllBytes(path, bytes);
-
-            Exception ex = Assert.Throws<Exception>(() => new NDFData(path));
-            Assert.Equal("Specified file in not in NDF format", ex.Message);
-        }
-
-        [Fact]
-        public void RejectsBodyWithByteLeftOver()
+        [Theory]
+        [InlineData(0, "Specified file in not in NDF format")]
+        [InlineData(9, "Not valid modification date parsing not implemented")]
+        [InlineData(-1, "Something parsed wrong")]
+        public void RejectsDamagedFile(int flippedByte, string message)
         {
             NdfBuilder builder = new NdfBuilder(true);
-            builder.Body.Add(0);
-            string path = builder.Write();
+            // -1 leaves a byte over at the end of the body instead.
+            if (flippedByte < 0) builder.Body.Add(0);
+            byte[] bytes = builder.Build();
+            if (flippedByte >= 0) bytes[flippedByte] ^= 0x80;
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, bytes);
 
-            Exception ex = Assert.Throws<Exception>(() => new NDFData(path));
-            Assert.Equal("Something parsed wrong", ex.Message);
+            Exception ex = Assert.ThrowsAny<Exception>(() => new NDFData(path));
+            Assert.Equal(message, ex.Message);
         }
 
         [Fact]
