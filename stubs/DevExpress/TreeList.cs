@@ -119,7 +119,12 @@ namespace DevExpress.XtraTreeList
         public event CancelEventHandler ShowingEditor;
         public event EventHandler HiddenEditor;
         public event CellValueChangedEventHandler CellValueChanged;
-        public event CalcNodeDragImageIndexEventHandler CalcNodeDragImageIndex;
+        /// <summary>Raised for the tree's own node drag images, which this stand-in does not draw.</summary>
+        public event CalcNodeDragImageIndexEventHandler CalcNodeDragImageIndex
+        {
+            add { }
+            remove { }
+        }
 
         /// <summary>The focused node, or null once it has left the tree.</summary>
         public TreeListNode FocusedNode
