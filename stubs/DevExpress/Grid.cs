@@ -90,7 +90,7 @@ namespace DevExpress.XtraGrid
             ViewCollection = new List<BaseView>();
         }
 
-        internal DataGridView Table { get; private set; }
+        internal SelectionKeepingTable Table { get; private set; }
         internal Label Footer { get; private set; }
         public BaseView MainView { get; set; }
         public object MenuManager { get; set; }
@@ -344,8 +344,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>The first row shown at the top of the grid.</summary>
         public int TopRowIndex
         {
-            get { return ((GridControl.SelectionKeepingTable)grid.Table).TopRow; }
-            set { ((GridControl.SelectionKeepingTable)grid.Table).TopRow = value; }
+            get { return grid.Table.TopRow; }
+            set { grid.Table.TopRow = value; }
         }
 
         private void RaiseMouse(MouseEventHandler handler, MouseEventArgs e)
