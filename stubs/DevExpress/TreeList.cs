@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -100,6 +101,7 @@ namespace DevExpress.XtraTreeList
         private bool clickOnFocused;
         private int updateCount;
         private bool changed;
+        private bool dragEnded;
 
         public TreeList()
         {
@@ -376,21 +378,40 @@ namespace DevExpress.XtraTreeList
             clickOnFocused = false;
         }
 
+        /// <summary>
+        /// Returns only once a drop has been handled, as on Windows: Mono's DoDragDrop can return
+        /// before the target's DragDrop has run, while the editor clears its drag state right
+        /// after the call. So after a drop the messages run until this tree's DragDrop, or a
+        /// DragLeave after its last DragOver, has run, for two seconds at the most.
+        /// </summary>
+        public new DragDropEffects DoDragDrop(object data, DragDropEffects allowedEffects)
+        {
+            dragEnded = false;
+            DragDropEffects effect = base.DoDragDrop(data, allowedEffects);
+            Stopwatch waited = Stopwatch.StartNew();
+            while (effect != DragDropEffects.None && !dragEnded && waited.ElapsedMilliseconds < 2000)
+                Application.DoEvents();
+            return effect;
+        }
+
         protected override void OnDragOver(DragEventArgs drgevent)
         {
             base.OnDragOver(drgevent);
+            dragEnded = false;
             Invalidate();
         }
 
         protected override void OnDragLeave(EventArgs e)
         {
             base.OnDragLeave(e);
+            dragEnded = true;
             Invalidate();
         }
 
         protected override void OnDragDrop(DragEventArgs drgevent)
         {
             base.OnDragDrop(drgevent);
+            dragEnded = true;
             clickOnFocused = false;
             Invalidate();
         }
