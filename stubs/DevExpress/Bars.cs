@@ -10,26 +10,20 @@ using DevExpress.XtraEditors;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarCanDockStyle { Floating, Left, Top, Right, Bottom, Standalone, All }
+    public enum BarCanDockStyle { Top }
 
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
+    public enum BarDockStyle { Top }
 
-    public enum BarLinkUserDefines { None, PaintStyle }
+    public enum BarLinkUserDefines { PaintStyle }
 
-    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
+    public enum BarItemPaintStyle { Standard }
 
-    public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
+    public enum BarButtonStyle { DropDown }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item)
-        {
-            Item = item;
-        }
-
-        public BarItem Item { get; private set; }
     }
 
     public class BarShortcut
@@ -127,7 +121,7 @@ namespace DevExpress.XtraBars
 
         internal void PerformClick()
         {
-            if (enabled && ItemClick != null) ItemClick(this, new ItemClickEventArgs(this));
+            if (enabled && ItemClick != null) ItemClick(this, new ItemClickEventArgs());
         }
     }
 

@@ -28,12 +28,10 @@ namespace DevExpress.XtraGrid
         public GridSummaryItem(SummaryItemType summaryType, string fieldName, string displayFormat)
         {
             SummaryType = summaryType;
-            FieldName = fieldName;
             DisplayFormat = displayFormat;
         }
 
         public SummaryItemType SummaryType { get; private set; }
-        public string FieldName { get; private set; }
         public string DisplayFormat { get; private set; }
     }
 
@@ -257,7 +255,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus }
+    public enum DrawFocusRectStyle { RowFocus }
 
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
@@ -445,7 +443,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             RowStyleEventArgs args = new RowStyleEventArgs(e.RowIndex);
             RowStyle(this, args);
             if (!args.Appearance.ForeColor.IsEmpty) e.CellStyle.ForeColor = args.Appearance.ForeColor;
-            if (!args.Appearance.BackColor.IsEmpty) e.CellStyle.BackColor = args.Appearance.BackColor;
         }
 
         /// <summary>A click on a column header sorts by that column alone, reversing an ascending sort.</summary>

@@ -16,16 +16,7 @@ namespace DevExpress.XtraLayout.Utils
     {
         public Padding(int left, int right, int top, int bottom)
         {
-            Left = left;
-            Right = right;
-            Top = top;
-            Bottom = bottom;
         }
-
-        public int Left { get; private set; }
-        public int Right { get; private set; }
-        public int Top { get; private set; }
-        public int Bottom { get; private set; }
     }
 }
 

@@ -31,14 +31,12 @@ namespace DevExpress.XtraTreeList
 
     public class CellValueChangedEventArgs : EventArgs
     {
-        public CellValueChangedEventArgs(TreeListColumn column, TreeListNode node, object value)
+        public CellValueChangedEventArgs(TreeListNode node, object value)
         {
-            Column = column;
             Node = node;
             Value = value;
         }
 
-        public TreeListColumn Column { get; private set; }
         public TreeListNode Node { get; private set; }
         public object Value { get; private set; }
     }
@@ -451,7 +449,7 @@ namespace DevExpress.XtraTreeList
             if (commit && box.Text != NodeText(editedNode))
             {
                 editedNode.SetValue(column.AbsoluteIndex, box.Text);
-                if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(column, editedNode, box.Text));
+                if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(editedNode, box.Text));
             }
             if (HiddenEditor != null) HiddenEditor(this, EventArgs.Empty);
             Focus();
@@ -509,11 +507,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public int Count
         {
             get { return nodes.Count; }
-        }
-
-        public TreeListNode this[int index]
-        {
-            get { return nodes[index]; }
         }
 
         internal TreeList TreeList

@@ -7,9 +7,9 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
-    public enum DefaultBoolean { True, False, Default }
+    public enum DefaultBoolean { False }
 
-    public enum FormatType { None, Numeric, DateTime, Custom }
+    public enum FormatType { Numeric }
 
     public class FormatInfo
     {
@@ -20,7 +20,6 @@ namespace DevExpress.Utils
     public class AppearanceObject
     {
         public Color ForeColor { get; set; }
-        public Color BackColor { get; set; }
     }
 
     public class DXMouseEventArgs : MouseEventArgs
@@ -63,7 +62,7 @@ namespace DevExpress.Utils.Menu
 
 namespace DevExpress.Data
 {
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+    public enum SummaryItemType { Count }
 
     public enum ColumnSortOrder { None, Ascending, Descending }
 }

@@ -74,8 +74,8 @@ namespace SoltaLix.Tests
 
         private TreeListNode Node(params int[] path)
         {
-            TreeListNode node = Tree.Nodes[path[0]];
-            foreach (int index in path.Skip(1)) node = node.Nodes[index];
+            TreeListNode node = Tree.Nodes.ElementAt(path[0]);
+            foreach (int index in path.Skip(1)) node = node.Nodes.ElementAt(index);
             return node;
         }
 
@@ -140,11 +140,11 @@ namespace SoltaLix.Tests
         {
             TreeListNode list = Node(1);
             Tree.SetFocusedNode(list);
-            Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(Tree.Columns[2], list, "  "));
+            Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(list, "  "));
             Assert.Equal("FAV", Data.FAVLists[1].Name);
             Assert.Equal("FAV", list.GetValue(2));
 
-            Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(Tree.Columns[2], list, "Movies and series for the weekend"));
+            Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(list, "Movies and series for the weekend"));
             Assert.Equal("Movies and series fo", Data.FAVLists[1].Name);
         }
 
