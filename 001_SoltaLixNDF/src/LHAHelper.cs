@@ -73,18 +73,20 @@ namespace SoltaLix.NDF
         private byte[] CompressInternal(string tempDir)
         {
             // RUN LHA
-            Process lha = new Process();
-            lha.StartInfo.Arguments = CompressParams;
-            lha.StartInfo.FileName = Path.Combine(tempDir, ArchiverName);
-            lha.StartInfo.WorkingDirectory = tempDir;
-            lha.StartInfo.CreateNoWindow = true;
-            lha.StartInfo.RedirectStandardOutput = true;
-            lha.StartInfo.UseShellExecute = false;
-            lha.Start();
-            lha.StandardOutput.ReadToEnd();
-            lha.WaitForExit();
-            if (lha.ExitCode != 0)
-                throw new Exception("Compression Error");
+            using (Process lha = new Process())
+            {
+                lha.StartInfo.Arguments = CompressParams;
+                lha.StartInfo.FileName = Path.Combine(tempDir, ArchiverName);
+                lha.StartInfo.WorkingDirectory = tempDir;
+                lha.StartInfo.CreateNoWindow = true;
+                lha.StartInfo.RedirectStandardOutput = true;
+                lha.StartInfo.UseShellExecute = false;
+                lha.Start();
+                lha.StandardOutput.ReadToEnd();
+                lha.WaitForExit();
+                if (lha.ExitCode != 0)
+                    throw new Exception("Compression Error");
+            }
 
             // GET PACKED NDF FILE
             List<byte> result = File.ReadAllBytes(Path.Combine(tempDir, TempArchiveName)).ToList();
@@ -172,18 +174,20 @@ namespace SoltaLix.NDF
         private byte[] DecompressInternal(string tempDir)
         {
             // RUN LHA
-            Process lha = new Process();
-            lha.StartInfo.Arguments = DecompressParams;
-            lha.StartInfo.FileName = Path.Combine(tempDir, ArchiverName);
-            lha.StartInfo.WorkingDirectory = tempDir;
-            lha.StartInfo.CreateNoWindow = true;
-            lha.StartInfo.RedirectStandardOutput = true;
-            lha.StartInfo.UseShellExecute = false;
-            lha.Start();
-            lha.StandardOutput.ReadToEnd();
-            lha.WaitForExit();
-            if (lha.ExitCode != 0)
-                throw new Exception("Decompression error");
+            using (Process lha = new Process())
+            {
+                lha.StartInfo.Arguments = DecompressParams;
+                lha.StartInfo.FileName = Path.Combine(tempDir, ArchiverName);
+                lha.StartInfo.WorkingDirectory = tempDir;
+                lha.StartInfo.CreateNoWindow = true;
+                lha.StartInfo.RedirectStandardOutput = true;
+                lha.StartInfo.UseShellExecute = false;
+                lha.Start();
+                lha.StandardOutput.ReadToEnd();
+                lha.WaitForExit();
+                if (lha.ExitCode != 0)
+                    throw new Exception("Decompression error");
+            }
 
             // GET UNPACKED NDF FILE
             return File.ReadAllBytes(Path.Combine(tempDir, "A"));

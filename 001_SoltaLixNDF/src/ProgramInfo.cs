@@ -153,6 +153,7 @@ namespace SoltaLix.NDF
 		public void Delete()
 		{
 			FAVLists.ToList().ForEach(list => list.RemoveProgram(this));
+			Transponder.Programs.Remove(this);
 			Database.Programs.Remove(this);
 			Database.IsModified = true;
 		}
@@ -331,11 +332,10 @@ namespace SoltaLix.NDF
 
 		public AudioTrackSettings AudioTrackSettings
 		{
-			// The getter shifts left but the setter shifts right, so a stored value only reads
-			// back as a defined member when the shifted result happens to match one. Any other
-			// value makes Enum.Parse return an undefined member.
-			get { return (AudioTrackSettings)Enum.Parse(typeof(AudioTrackSettings), ((this.audioAttributes & 0x7F) << 1).ToString()); }
-			set { this.audioAttributes = (byte)((this.audioAttributes & 0x80) | ((int)value >> 1)); }
+			// Bit 7 of the audio attributes holds the setting. The setter keeps the other bits,
+			// among them the stereo mode.
+			get { return (AudioTrackSettings)Enum.Parse(typeof(AudioTrackSettings), ((this.audioAttributes & 0x80) >> 7).ToString()); }
+			set { this.audioAttributes = (byte)((this.audioAttributes & 0x7F) | ((int)value << 7)); }
 		}
 
 		public StereoMode StereoMode

@@ -44,9 +44,7 @@ namespace SoltaLix.NDF
                 // Name
                 byte nameLength = data[currentIndex];
                 currentIndex++;
-                // The name is read as ASCII but written as iso-8859-5. Bytes 0x80 and above
-                // therefore do not come back unchanged after a save and reload.
-                Name = System.Text.Encoding.ASCII.GetString(data, currentIndex, nameLength);
+                Name = System.Text.Encoding.GetEncoding("iso-8859-5").GetString(data, currentIndex, nameLength);
                 currentIndex += nameLength;
             }
             // Frequency

@@ -8,9 +8,9 @@ namespace SoltaLix.Tests
     /// <summary>
     /// Writes NDF bytes by the layout that NDFData and its records read, for a small database:
     /// antennas "Astra" (19.2E, skew motor) and "Hotbird" (13.0E); transponders 11494, 12692 and
-    /// 11034; channels "News 24" (TV), "Pay TV" (TV, encrypted, CA 0x03), "Radio One" (radio,
-    /// audio eng and ger) and "Jazz FM" (radio, encrypted, CA 0x17); lists "News" (News 24, Radio
-    /// One) and "Movies" (Pay TV).
+    /// 11034 (named in Cyrillic); channels "News 24" (TV), "Pay TV" (TV, encrypted, CA 0x03),
+    /// "Radio One" (radio, audio eng and ger, audio track by language, left channel) and "Jazz FM"
+    /// (radio, encrypted, CA 0x17); lists "News" (News 24, Radio One) and "Movies" (Pay TV).
     /// </summary>
     public class NdfBuilder
     {
@@ -32,13 +32,13 @@ namespace SoltaLix.Tests
             U16(3);
             Transponder("TP A", 11494, 22000, 0x35, 0);
             Transponder("TP B", 12692, 27500, 0x28, 0);
-            Transponder("TP C", 11034, 27500, 0x00, 1);
+            Transponder("ТП C", 11034, 27500, 0x00, 1);
             // Channels.
             U16(4);
-            Program("News 24", 0x00, 0, 0, new byte[0]);
-            Program("Pay TV", 0x01, 0x03, 1, new byte[0]);
-            Program("Radio One", 0x10, 0, 2, new byte[] { 0, 6 });
-            Program("Jazz FM", 0x11, 0x17, 2, new byte[] { 250 });
+            Program("News 24", 0x00, 0, 0, 0, new byte[0]);
+            Program("Pay TV", 0x01, 0x03, 1, 0, new byte[0]);
+            Program("Radio One", 0x10, 0, 2, 0xA0, new byte[] { 0, 6 });
+            Program("Jazz FM", 0x11, 0x17, 2, 0, new byte[] { 250 });
             // Favourite lists: name, TV indexes, radio indexes.
             body.Add(2);
             Name("News"); U16(1); U16(0); U16(1); U16(2);
@@ -76,7 +76,7 @@ namespace SoltaLix.Tests
             body.AddRange(BitConverter.GetBytes(-60));
         }
 
-        private void Program(string name, byte attributes, uint caSystem, int transponder, byte[] audioLanguages)
+        private void Program(string name, byte attributes, uint caSystem, int transponder, byte audioAttributes, byte[] audioLanguages)
         {
             body.Add((byte)(name.Length + 2));
             body.AddRange(Encoding.ASCII.GetBytes(name));
@@ -88,7 +88,7 @@ namespace SoltaLix.Tests
             foreach (byte b in audioLanguages) U16(0x4100 + b);
             body.Add(0);
             if (AllFlags) body.AddRange(BitConverter.GetBytes(caSystem));
-            body.Add(attributes); body.Add(0);
+            body.Add(attributes); body.Add(audioAttributes);
             if (AllFlags) U16(name.Length);
             U16(transponder);
         }
@@ -96,7 +96,7 @@ namespace SoltaLix.Tests
         private void Name(string name)
         {
             body.Add((byte)name.Length);
-            body.AddRange(Encoding.ASCII.GetBytes(name));
+            body.AddRange(Encoding.GetEncoding("iso-8859-5").GetBytes(name));
         }
 
         private void U16(int value)

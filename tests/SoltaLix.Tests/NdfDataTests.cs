@@ -35,6 +35,7 @@ namespace SoltaLix.Tests
             Assert.Equal(new byte[] { 9, 7 }, new[] { data.Antennas[0].SkewAngleH, data.Antennas[0].SkewAngleV });
             Assert.Equal(new[] { 11494, 12692, 11034 }, data.Transponders.Select(t => (int)t.Frequency));
             Assert.Equal(allFlags ? "TP B" : "", data.Transponders[1].Name);
+            Assert.Equal(allFlags ? "ТП C" : "", data.Transponders[2].Name);
             Assert.Equal(allFlags ? 1269 : 0, data.Transponders[1].TransponderID);
             Assert.Equal(2, data.Antennas[0].Transponders.Count);
             Assert.Same(data.Antennas[1], data.Transponders[2].Antenna);
@@ -198,6 +199,20 @@ namespace SoltaLix.Tests
             Assert.False(astra.Enable22Khz);
             Assert.True(astra.Enable12V);
             Assert.Equal(new byte[] { 0x0F, 0x0B, 0x41, 0x02 }, astra.Serialize().Take(4));
+        }
+
+        [Fact]
+        public void ProgramAudioSettingsKeepStereoMode()
+        {
+            ProgramInfo radioOne = Load(true).Programs[2];
+
+            Assert.Equal(AudioTrackSettings.AutoSelectedByLang, radioOne.AudioTrackSettings);
+            Assert.Equal(StereoMode.Left, radioOne.StereoMode);
+            radioOne.AudioTrackSettings = AudioTrackSettings.FixedTrack;
+            Assert.Equal(AudioTrackSettings.FixedTrack, radioOne.AudioTrackSettings);
+            radioOne.AudioTrackSettings = AudioTrackSettings.AutoSelectedByLang;
+            Assert.Equal(AudioTrackSettings.AutoSelectedByLang, radioOne.AudioTrackSettings);
+            Assert.Equal(StereoMode.Left, radioOne.StereoMode);
         }
 
         [Fact]
