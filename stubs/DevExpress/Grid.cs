@@ -295,7 +295,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             a is IComparable && b != null && a.GetType() == b.GetType() ? ((IComparable)a).CompareTo(b) : string.Compare(Convert.ToString(a), Convert.ToString(b)));
 
         private GridControl grid;
-        private List<object> rows = new List<object>();
+        /// <summary>The row handles in the order shown. A row's handle is its index in the data source.</summary>
+        private List<int> handles = new List<int>();
         private bool building;
 
         public GridView()
@@ -353,17 +354,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public object GetRow(int rowHandle)
         {
-            return rowHandle >= 0 && rowHandle < rows.Count ? rows[rowHandle] : null;
+            IList source = grid.DataSource as IList;
+            return source != null && rowHandle >= 0 && rowHandle < source.Count ? source[rowHandle] : null;
         }
 
         public int GetVisibleRowHandle(int rowVisibleIndex)
         {
-            return rowVisibleIndex;
+            return rowVisibleIndex >= 0 && rowVisibleIndex < handles.Count ? handles[rowVisibleIndex] : GridControl.InvalidRowHandle;
         }
 
         public int[] GetSelectedRows()
         {
-            return grid.Table.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i).ToArray();
+            return grid.Table.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i).Select(i => handles[i]).ToArray();
         }
 
         public GridHitInfo CalcHitInfo(Point point)
@@ -374,7 +376,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 HitPoint = point,
                 Column = hit.ColumnIndex >= 0 ? (GridColumn)grid.Table.Columns[hit.ColumnIndex].Tag : null,
                 InRow = hit.Type == DataGridViewHitTestType.Cell,
-                RowHandle = hit.Type == DataGridViewHitTestType.Cell ? hit.RowIndex : GridControl.InvalidRowHandle,
+                RowHandle = hit.Type == DataGridViewHitTestType.Cell ? handles[hit.RowIndex] : GridControl.InvalidRowHandle,
             };
         }
 
@@ -383,18 +385,18 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             DataGridView table = grid.Table;
             IList source = grid.DataSource as IList;
-            IEnumerable<object> items = source == null ? new object[0] : source.Cast<object>();
-            IOrderedEnumerable<object> sorted = null;
+            IEnumerable<int> items = Enumerable.Range(0, source == null ? 0 : source.Count);
+            IOrderedEnumerable<int> sorted = null;
             foreach (GridColumnSortInfo sort in SortInfo.Where(s => s.SortOrder != ColumnSortOrder.None))
             {
-                Func<object, object> key = item => GetValue(item, sort.Column.FieldName);
+                Func<int, object> key = handle => GetValue(source[handle], sort.Column.FieldName);
                 bool descending = sort.SortOrder == ColumnSortOrder.Descending;
                 if (sorted == null)
                     sorted = descending ? items.OrderByDescending(key, ValueComparer) : items.OrderBy(key, ValueComparer);
                 else
                     sorted = descending ? sorted.ThenByDescending(key, ValueComparer) : sorted.ThenBy(key, ValueComparer);
             }
-            rows = (sorted ?? items).ToList();
+            handles = (sorted ?? items).ToList();
 
             building = true;
             table.Rows.Clear();
@@ -416,14 +418,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                 view.HeaderCell.SortGlyphDirection = order == ColumnSortOrder.Ascending ? SortOrder.Ascending : order == ColumnSortOrder.Descending ? SortOrder.Descending : SortOrder.None;
             }
             if (shown.Count > 0)
-                foreach (object item in rows)
-                    table.Rows.Add(shown.Select(c => GetValue(item, c.FieldName)).ToArray());
+                foreach (int handle in handles)
+                    table.Rows.Add(shown.Select(c => GetValue(source[handle], c.FieldName)).ToArray());
             building = false;
 
             grid.Footer.Visible = OptionsView.ShowFooter;
             grid.Footer.Text = string.Join("   ", shown.SelectMany(c => c.Summary)
                 .Where(s => s.SummaryType == SummaryItemType.Count)
-                .Select(s => string.Format(s.DisplayFormat, rows.Count)));
+                .Select(s => string.Format(s.DisplayFormat, handles.Count)));
         }
 
         /// <summary>Reads a property path such as "Transponder.Antenna.Name"; null where a link is null.</summary>
@@ -440,7 +442,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void TableCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             if (RowStyle == null || e.RowIndex < 0) return;
-            RowStyleEventArgs args = new RowStyleEventArgs(e.RowIndex);
+            RowStyleEventArgs args = new RowStyleEventArgs(handles[e.RowIndex]);
             RowStyle(this, args);
             if (!args.Appearance.ForeColor.IsEmpty) e.CellStyle.ForeColor = args.Appearance.ForeColor;
         }
