@@ -154,13 +154,13 @@ namespace SoltaLix.NSDSettingsEditor
             using (MemoryStream layoutStream = new MemoryStream())
             {
                 layoutControl.SaveLayoutToStream(layoutStream); ;
-                Properties.Settings.Default.MainWindowLayout = layoutStream.GetBuffer();
+                Properties.Settings.Default.MainWindowLayout = layoutStream.ToArray();
             }
 
             using (MemoryStream gridLayoutStream = new MemoryStream())
             {
                 gvChannels.SaveLayoutToStream(gridLayoutStream);
-                Properties.Settings.Default.MainGridLayout = gridLayoutStream.GetBuffer();
+                Properties.Settings.Default.MainGridLayout = gridLayoutStream.ToArray();
             }
 
             Properties.Settings.Default.Skin = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
@@ -560,6 +560,7 @@ namespace SoltaLix.NSDSettingsEditor
             tlInitialHitInfo = null;
             tlCurrentHitInfo = null;
             draggedPrograms = null;
+            UpdateMenu();
         }
 
         private int GetNodeIndex(TreeListNode node)
@@ -691,6 +692,12 @@ namespace SoltaLix.NSDSettingsEditor
                             return false;
                         }
                     }
+                    // On a channel row the channel must be of the same kind, since it joins that
+                    // row's subset.
+                    if (tlCurrentHitInfo.Node.Level == 2 && tlInitialHitInfo.Node.GetValue(0).ToString() != tlCurrentHitInfo.Node.GetValue(0).ToString())
+                    {
+                        return false;
+                    }
                 }
 
                 // A list may only land on another list.
@@ -742,6 +749,8 @@ namespace SoltaLix.NSDSettingsEditor
             e.Node.SetValue(2, value);
             FAVListInfo info = data.GetFAVListByKey((Guid)e.Node.GetValue(1));
             info.Name = value;
+            data.IsModified = true;
+            UpdateMenu();
         }
 
         private void treeFAV_ShowingEditor(object sender, CancelEventArgs e)
@@ -782,6 +791,7 @@ namespace SoltaLix.NSDSettingsEditor
                     tree.DeleteNode(deletedNodes[i]);
                 }
                 tree.EndUpdate();
+                UpdateMenu();
             }
         }
 
@@ -850,6 +860,7 @@ namespace SoltaLix.NSDSettingsEditor
             tree.BeginUpdate();
             tree.DeleteNode(node);
             tree.EndUpdate();
+            UpdateMenu();
         }
 
         private void treeFAVMenu_ClearChannelsInSubset(object sender, EventArgs e)
@@ -875,6 +886,7 @@ namespace SoltaLix.NSDSettingsEditor
                 tree.DeleteNode(deletedNodes[i]);
             }
             tree.EndUpdate();
+            UpdateMenu();
         }
 
         private void treeFAV_MouseUp(object sender, MouseEventArgs e)
@@ -955,7 +967,7 @@ namespace SoltaLix.NSDSettingsEditor
                         // Negative handles are group rows and carry no program.
                         if (item >= 0)
                         {
-                            selection.Add(view.GetVisibleRowHandle(item));
+                            selection.Add(item);
                         }
                     }
                     gridDragRowCursor = gridImageHelper.GetDragCursor(selection, e.Location);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -55,6 +56,16 @@ namespace SoltaLix.Tests
         private TreeList Tree
         {
             get { return Field<TreeList>("treeFAV"); }
+        }
+
+        private DataGridView Table
+        {
+            get { return Field<Control>("gridChannels").Controls.OfType<DataGridView>().Single(); }
+        }
+
+        private bool SaveEnabled
+        {
+            get { return Field<DevExpress.XtraBars.BarButtonItem>("iSave").Enabled; }
         }
 
         private string[] GridNames()
@@ -116,7 +127,7 @@ namespace SoltaLix.Tests
         [Fact]
         public void DeleteKeyInGridDeletesSelectedChannelAndSaveWritesIt()
         {
-            DataGridView table = Field<Control>("gridChannels").Controls.OfType<DataGridView>().Single();
+            DataGridView table = Table;
             table.ClearSelection();
             table.Rows[3].Selected = true;
 
@@ -125,13 +136,12 @@ namespace SoltaLix.Tests
             Assert.Equal(new[] { "News 24", "Pay TV", "Jazz FM" }, GridNames());
             Assert.Equal(new[] { "News: TV[News 24] Radio[]", "Movies: TV[Pay TV] Radio[]" }, TreeText());
             Assert.Equal(new[] { "News 24" }, Data.FAVLists[0].Programs.Select(p => p.Name));
-            DevExpress.XtraBars.BarButtonItem save = Field<DevExpress.XtraBars.BarButtonItem>("iSave");
-            Assert.True(save.Enabled);
+            Assert.True(SaveEnabled);
 
             // Ctrl+S, as the form's command keys reach it.
             object[] args = { new Message(), Keys.Control | Keys.S };
             Assert.True((bool)typeof(Form1).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args));
-            Assert.False(save.Enabled);
+            Assert.False(SaveEnabled);
             Assert.Equal(3, new NDFData(file).Programs.Count);
         }
 
@@ -143,6 +153,7 @@ namespace SoltaLix.Tests
             Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(list, "  "));
             Assert.Equal("FAV", Data.FAVLists[1].Name);
             Assert.Equal("FAV", list.GetValue(2));
+            Assert.True(SaveEnabled);
 
             Call("treeFAV_CellValueChanged", Tree, new CellValueChangedEventArgs(list, "Movies and series for the weekend"));
             Assert.Equal("Movies and series fo", Data.FAVLists[1].Name);
@@ -167,8 +178,10 @@ namespace SoltaLix.Tests
             Assert.Equal(DragDropEffects.None, DragNode(Node(0, 0, 0), Node(1, 1)));
             Assert.Equal(DragDropEffects.None, DragNode(Node(0, 0, 0), Node(0, 0)));
             Assert.Equal(DragDropEffects.None, DragNode(Node(1), Node(0, 0)));
+            Assert.Equal(DragDropEffects.None, DragNode(Node(0, 0, 0), Node(0, 1, 0)));
             Assert.Equal(DragDropEffects.Move, DragNode(Node(0, 0, 0), Node(1, 0)));
             Assert.Equal(new[] { "News: TV[] Radio[Radio One]", "Movies: TV[Pay TV,News 24] Radio[]" }, TreeText());
+            Assert.True(SaveEnabled);
             Assert.Equal(new[] { "Pay TV", "News 24" }, Data.FAVLists[1].Programs.Select(p => p.Name));
 
             Assert.Equal(DragDropEffects.Move, DragNode(Node(1, 0, 1), Node(1, 0, 0)));
@@ -177,6 +190,63 @@ namespace SoltaLix.Tests
             Assert.Equal(DragDropEffects.Move, DragNode(Node(1), Node(0)));
             Assert.Equal(new[] { "Movies", "News" }, Data.FAVLists.Select(l => l.Name));
             Assert.Equal("Movies", Node(0).GetValue(2));
+        }
+
+        [Fact]
+        public void GridDragOfSortedRowsDropsTheSelectedChannel()
+        {
+            // Jazz FM shows third in the sorted grid and stands fourth in the database.
+            Table.ClearSelection();
+            Table.Rows[2].Selected = true;
+            Rectangle row = Table.GetRowDisplayRectangle(2, false);
+            GridView view = Field<GridView>("gvChannels");
+            // The pointer rests on the Movies Radio subset, and the drag drops there once the tree
+            // has taken it.
+            Cursor.Position = Tree.PointToScreen(Center(Node(1, 1)));
+            int polls = 0;
+            Field<Control>("gridChannels").QueryContinueDrag += (sender, e) =>
+            {
+                if (++polls > 50) e.Action = DragAction.Cancel;
+                else if (Field<ProgramInfo[]>("draggedPrograms") != null) e.Action = DragAction.Drop;
+            };
+
+            Call("gvChannels_MouseDown", view, new MouseEventArgs(MouseButtons.Left, 1, row.X + 10, row.Y + 5, 0));
+            Call("gvChannels_MouseMove", view, new MouseEventArgs(MouseButtons.Left, 0, row.X + 10, row.Y + 50, 0));
+
+            Assert.Equal(new[] { "Pay TV", "Jazz FM" }, Data.FAVLists[1].Programs.Select(p => p.Name));
+            Assert.True(SaveEnabled);
+        }
+
+        [Fact]
+        public void DeleteKeyInTreeRemovesChannelFromList()
+        {
+            Tree.SetFocusedNode(Node(0, 1, 0));
+
+            Call("treeFAV_KeyDown", Tree, new KeyEventArgs(Keys.Delete));
+
+            Assert.Equal(new[] { "News: TV[News 24] Radio[]", "Movies: TV[Pay TV] Radio[]" }, TreeText());
+            Assert.Equal(new[] { "News 24" }, Data.FAVLists[0].Programs.Select(p => p.Name));
+            Assert.True(SaveEnabled);
+        }
+
+        [Fact]
+        public void ClosingStoresTheGridLayoutAsWritten()
+        {
+            ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(Form1).Assembly
+                .GetType("SoltaLix.NSDSettingsEditor.Properties.Settings").GetProperty("Default").GetValue(null);
+            try
+            {
+                Call("SaveSettings");
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    Field<GridView>("gvChannels").SaveLayoutToStream(stream);
+                    Assert.Equal(stream.ToArray(), settings["MainGridLayout"]);
+                }
+            }
+            finally
+            {
+                settings.Reset();
+            }
         }
 
         [Fact]
