@@ -480,7 +480,7 @@ namespace SoltaLix.NSDSettingsEditor
                             {
                                 // The channel is moved to the slot of the drop target. The source
                                 // sits in another subset, so no shift for its removal applies.
-                                dstList.ChangeProgramOrder(progInfo, targetNodeIndex);
+                                dstList.ChangeProgramOrder(progInfo, GetListIndex(dstList, progInfo, targetNodeIndex));
                                 tree.MoveNode(hit.Node, tlCurrentHitInfo.Node.ParentNode);
                                 tree.SetNodeIndex(hit.Node, targetNodeIndex);
                             }
@@ -507,7 +507,7 @@ namespace SoltaLix.NSDSettingsEditor
                             }
                             FAVListInfo srcList = data.GetFAVListByKey((Guid)GetFavListNode(hit.Node).GetValue(1));
                             ProgramInfo progInfo = srcList.GetProgramByKey((Guid)hit.Node.GetValue(1));
-                            srcList.ChangeProgramOrder(progInfo, targetNodeIndex);
+                            srcList.ChangeProgramOrder(progInfo, GetListIndex(srcList, progInfo, targetNodeIndex));
                             tree.SetNodeIndex(hit.Node, targetNodeIndex);
                         }
                     }
@@ -541,7 +541,7 @@ namespace SoltaLix.NSDSettingsEditor
                     {
                         if (dstList.AddProgram(item))
                         {
-                            dstList.ChangeProgramOrder(item, targetNodeIndex);
+                            dstList.ChangeProgramOrder(item, GetListIndex(dstList, item, targetNodeIndex));
                             TreeListNode node = AddProgramNode(tree, tlCurrentHitInfo.Node.ParentNode, item);
                             tree.SetNodeIndex(node, targetNodeIndex);
                             targetNodeIndex++;
@@ -574,6 +574,18 @@ namespace SoltaLix.NSDSettingsEditor
                 i++;
             }
             return -1;
+        }
+
+        /// <summary>
+        /// A list holds TV and radio channels together, while a subset node shows one kind. Returns
+        /// the list position, counted without the program, that puts it at subsetIndex among the
+        /// list's channels of its kind.
+        /// </summary>
+        private int GetListIndex(FAVListInfo list, ProgramInfo program, int subsetIndex)
+        {
+            List<ProgramInfo> others = list.Programs.Where(p => p != program).ToList();
+            List<ProgramInfo> subset = others.Where(p => p.ProgramType == program.ProgramType).ToList();
+            return subsetIndex < subset.Count ? others.IndexOf(subset[subsetIndex]) : others.Count;
         }
 
         private TreeListNode GetFavListNode(TreeListNode node)

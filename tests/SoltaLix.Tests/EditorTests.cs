@@ -96,10 +96,15 @@ namespace SoltaLix.Tests
             return new Point(bounds.Left + 5, bounds.Top + bounds.Height / 2);
         }
 
-        /// <summary>Drags data over the node and drops it there when the tree accepts it.</summary>
-        private DragDropEffects Drop(object data, TreeListNode target)
+        /// <summary>
+        /// Drags data over the node, or just below it when after is set, and drops it there when
+        /// the tree accepts it.
+        /// </summary>
+        private DragDropEffects Drop(object data, TreeListNode target, bool after = false)
         {
-            Point screen = Tree.PointToScreen(Center(target));
+            Point point = Center(target);
+            if (after) point.Y += Tree.ViewInfo.RowsInfo.Rows.First(r => r.Node == target).Cells[0].Bounds.Height;
+            Point screen = Tree.PointToScreen(point);
             DragEventArgs args = new DragEventArgs(new DataObject(data), 0, screen.X, screen.Y, DragDropEffects.All, DragDropEffects.None);
             Call("treeFAV_DragOver", Tree, args);
             DragDropEffects effect = args.Effect;
@@ -108,11 +113,11 @@ namespace SoltaLix.Tests
         }
 
         /// <summary>Drags a tree node, pressed as the user presses it, onto another.</summary>
-        private DragDropEffects DragNode(TreeListNode source, TreeListNode target)
+        private DragDropEffects DragNode(TreeListNode source, TreeListNode target, bool after = false)
         {
             Point point = Center(source);
             Call("treeFAV_MouseDown", Tree, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
-            return Drop(Field<TreeListHitInfo>("tlInitialHitInfo"), target);
+            return Drop(Field<TreeListHitInfo>("tlInitialHitInfo"), target, after);
         }
 
         [Fact]
@@ -170,6 +175,11 @@ namespace SoltaLix.Tests
 
             Assert.Equal(new[] { "News: TV[News 24] Radio[Radio One]", "Movies: TV[News 24,Pay TV] Radio[Jazz FM,Radio One]" }, TreeText());
             Assert.Equal(new[] { "News 24", "Pay TV", "Jazz FM", "Radio One" }, Data.FAVLists[1].Programs.Select(p => p.Name));
+
+            // Below the last row, in a list that holds TV channels before its radio channels.
+            Assert.Equal(DragDropEffects.Move, DragNode(Node(1, 1, 0), Node(1, 1, 1), true));
+            Assert.Equal("Movies: TV[News 24,Pay TV] Radio[Radio One,Jazz FM]", TreeText()[1]);
+            Assert.Equal(new[] { "Radio One", "Jazz FM" }, Data.FAVLists[1].Programs.Where(p => p.ProgramType == ProgramType.Radio).Select(p => p.Name));
         }
 
         [Fact]
