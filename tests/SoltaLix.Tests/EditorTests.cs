@@ -72,7 +72,7 @@ namespace SoltaLix.Tests
         {
             GridView view = Field<GridView>("gvChannels");
             List<string> names = new List<string>();
-            for (int i = 0; view.GetRow(view.GetVisibleRowHandle(i)) != null; i++) names.Add(((ProgramInfo)view.GetRow(view.GetVisibleRowHandle(i))).Name);
+            for (int i = 0; view.GetRow(view.GetVisibleRowHandle(i)) is ProgramInfo program; i++) names.Add(program.Name);
             return names.ToArray();
         }
 
